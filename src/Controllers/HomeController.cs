@@ -52,6 +52,7 @@ namespace ProV2.Controllers
             if (home.CheckMovie(movie))
             {
                 Movie m = home.FindMovie(movie);
+                ViewBag.MovieObj = m;
                 if (ViewBag.MovieObj != null)
                     return View("CustomerView", m);
                 else

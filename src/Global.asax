@@ -1,0 +1,1 @@
+<%@ Application Inherits="ProV2.MvcApplication" Language="C#" %>
