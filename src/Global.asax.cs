@@ -1,6 +1,5 @@
 using ProV2.Controllers;
 using ProV2.Models;
-using System;
 using System.Linq;
 using System.Web.Mvc;
 using System.Web.Routing;
