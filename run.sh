@@ -41,6 +41,13 @@ CONF
   nginx -c /tmp/prov2-nginx.conf
   for i in $(seq 60); do curl -sf -o /dev/null http://127.0.0.1:8080/ && break; sleep 2; done
   echo "site at http://127.0.0.1:8080/"
-  [ "$1" = start ] || dotnet test tests
+  [ "$1" = start ] && exit
+  # the tests log in as the admin "tests", with a new password on each run
+  export PROV2_ADMIN_PASSWORD=$(cat /proc/sys/kernel/random/uuid)
+  su postgres -c "psql -q -d prov2 -v pw=$PROV2_ADMIN_PASSWORD" <<'SQL'
+delete from "Users" where "Name" = 'tests';
+insert into "Users" ("Name", "Password") values ('tests', :'pw');
+SQL
+  dotnet test tests
   ;;
 esac

@@ -4,11 +4,14 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // Drives the running site (./run.sh test starts it) over HTTP.
-public class SiteTests
+public class SiteTests : IAsyncLifetime
 {
     readonly HttpClient site = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false })
     { BaseAddress = new Uri("http://127.0.0.1:8080/") };
     readonly string run = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+    public Task InitializeAsync() => Login("tests", Environment.GetEnvironmentVariable("PROV2_ADMIN_PASSWORD"));
+    public Task DisposeAsync() => Task.CompletedTask;
 
     Task<string> Get(string url) => site.GetStringAsync(url);
 
@@ -19,8 +22,9 @@ public class SiteTests
         return response.Headers.Location?.ToString() ?? await response.Content.ReadAsStringAsync();
     }
 
-    Task<string> Post(string url, params string[] fields) =>
-        Send(url, new FormUrlEncodedContent(fields.Chunk(2).Select(f => KeyValuePair.Create(f[0], f[1]))));
+    static FormUrlEncodedContent Form(string[] fields) => new FormUrlEncodedContent(fields.Chunk(2).Select(f => KeyValuePair.Create(f[0], f[1])));
+
+    Task<string> Post(string url, params string[] fields) => Send(url, Form(fields));
 
     // As a browser sends the movie form; no poster sends an empty file part.
     Task<string> PostMovie(string action, string title, string desc, string cate = "Action", string poster = null)
@@ -86,6 +90,11 @@ public class SiteTests
         string second = await Post("Home/RegisterTickets", "name", run, "addr", "Here", "phone", "1", "mid", "42");
         int Id(string page) => int.Parse(Regex.Match(page, "Your Ticket ID is :(\\d+)").Groups[1].Value);
         Assert.Equal(Id(first) + 1, Id(second));
+        // customers buying at once, each in a session of their own, get a ticket each
+        var buying = Enumerable.Range(0, 10).Select(_ => new HttpClient().PostAsync(site.BaseAddress + "Home/RegisterTickets",
+            Form(new[] { "name", run, "addr", "Here", "phone", "1", "mid", "42" })));
+        var pages = await Task.WhenAll((await Task.WhenAll(buying)).Select(r => r.Content.ReadAsStringAsync()));
+        Assert.Equal(10, pages.Select(Id).Distinct().Count());
     }
 
     [Fact]
@@ -111,12 +120,14 @@ public class SiteTests
         string title = await NewMovie();
         Assert.Contains("Movie Updated Successfully", await PostMovie("UpMovie", title, "Second", "Adventure", run + "b.png"));
         Assert.Contains("\"Description\":\"Second\",\"Category\":\"Adventure\"", await Details(title));
+        Assert.Contains("Movie Not Updated", await PostMovie("UpMovie", "No " + run, "Second", poster: run + "c.png"));
     }
 
     [Fact]
-    public async Task MoviePostedWithoutAFileIsNotAddedNorUpdated()
+    public async Task MoviePostedWithoutAnImageIsNotAddedNorUpdated()
     {
         Assert.Contains("Movie Not added", await PostMovie("NewMovie", "Movie " + run, "First"));
+        Assert.Contains("Movie Not added", await PostMovie("NewMovie", "Movie " + run, "First", poster: run + ".aspx"));
         Assert.Equal("", await Details("Movie " + run));
         string title = await NewMovie();
         Assert.Contains("Movie Not Updated", await PostMovie("UpMovie", title, "Second"));
@@ -129,6 +140,7 @@ public class SiteTests
         string title = await NewMovie();
         Assert.Contains("Deleted Succesfully", await Post("AdminPanel/DelMovie", "title", title));
         Assert.Contains("Nothing was found", await Post("Home/Search", "name", title));
+        Assert.Contains("Movie Not Found", await Post("AdminPanel/DelMovie", "title", title));
     }
 
     [Fact]
@@ -144,6 +156,7 @@ public class SiteTests
     {
         Assert.Contains("<h1>Dashboard</h1>", await Get("AdminPanel/Index"));
         Assert.Equal("/", (await site.GetAsync("AdminPanel/Logout")).Headers.Location.ToString());
+        Assert.Equal("/Home/Login", await Post("AdminPanel/NewAdmin", "Name", run, "Password", "pw"));
     }
 
     [Fact]
@@ -161,6 +174,7 @@ public class SiteTests
         Assert.Contains("Password Updated Succesfully", await Post("AdminPanel/UpAdmin", "Name", name, "Password", "new"));
         Assert.Contains("Login failed", await Login(name, "old"));
         Assert.Equal("/AdminPanel", await Login(name, "new"));
+        Assert.Contains("Admin Not Found", await Post("AdminPanel/UpAdmin", "Name", "No " + run, "Password", "new"));
     }
 
     [Fact]
@@ -169,6 +183,7 @@ public class SiteTests
         string name = await NewAdmin();
         Assert.Contains("Deleted Succesfully", await Post("AdminPanel/DelAdmin", "Name", name));
         Assert.Equal("false", await Get("AdminPanel/CheckAdmin?user=" + name));
+        Assert.Contains("Admin Not Found", await Post("AdminPanel/DelAdmin", "Name", name));
     }
 
     [Fact]

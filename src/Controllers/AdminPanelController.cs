@@ -12,6 +12,7 @@ namespace ProV2.Controllers
     {
         private IAdminInteface admin;
         private IMovieInterface movie;
+        private static readonly string[] posterTypes = { ".png", ".jpg", ".jpeg", ".gif", ".bmp", ".webp" };
 
 
         public AdminPanelController(IAdminInteface o, IMovieInterface m)
@@ -20,7 +21,13 @@ namespace ProV2.Controllers
             movie= m;
         }
 
-        
+        //admin pages need a logged in admin, once there is one
+        protected override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            using (var db = new MyDbEntities1())
+                if (Session["User"] == null && db.Users.Any())
+                    filterContext.Result = RedirectToAction("Login", "Home");
+        }
 
         public ActionResult Index()
         {
@@ -59,7 +66,7 @@ namespace ProV2.Controllers
                 Category = category
             };
             HttpPostedFileBase file = Request.Files[0];
-            if (file != null && file.ContentLength > 0)
+            if (file != null && file.ContentLength > 0 && posterTypes.Contains(Path.GetExtension(file.FileName).ToLower()))
             {
 
                 m.FilePath = file.FileName;
@@ -105,7 +112,7 @@ namespace ProV2.Controllers
    
 
             HttpPostedFileBase file = Request.Files[0];
-            if (file != null && file.ContentLength > 0)
+            if (file != null && file.ContentLength > 0 && posterTypes.Contains(Path.GetExtension(file.FileName).ToLower()) && movie.CheckMovie(title))
             {
 
                 m.FilePath = file.FileName;
@@ -140,6 +147,11 @@ namespace ProV2.Controllers
             string title = Request["title"];
             Movie m = new Movie();
             m.Title = title;
+            if (!movie.CheckMovie(title))
+            {
+                ViewBag.Status = "Movie Not Found";
+                return View("Success");
+            }
 
             movie.DeleteMovie(m);
             ViewBag.Status = "Deleted Succesfully";
@@ -183,6 +195,12 @@ namespace ProV2.Controllers
 
         public ActionResult UpAdmin(User u)
         {
+            if (!(bool)CheckAdmin(u.Name).Data)
+            {
+                ViewBag.Status = "Admin Not Found";
+                ViewBag.Index = "active";
+                return View("Success");
+            }
 
             admin.UpdateAdmin(u);
             ViewBag.Status = "Password Updated Succesfully";
@@ -198,6 +216,12 @@ namespace ProV2.Controllers
             if (u.Name.Equals(user))
             {
                 ViewBag.Status = "Cannot delete Already Loged in user";
+                ViewBag.Index = "active";
+                return View("Success");
+            }
+            if (!(bool)CheckAdmin(u.Name).Data)
+            {
+                ViewBag.Status = "Admin Not Found";
                 ViewBag.Index = "active";
                 return View("Success");
             }

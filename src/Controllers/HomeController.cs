@@ -87,7 +87,7 @@ namespace ProV2.Controllers
                 Address = address,
                 Phone = phone
             };
-            home.AddTicket(Int32.Parse(id));
+            c.TicketId = home.AddTicket(Int32.Parse(id));
             int customerId = home.AddCustomerInfo(c);
             ViewBag.Status = "You Have Successfully Registered Your Ticket\nYour Ticket ID is :" + customerId;
             return View("Success");
@@ -117,10 +117,12 @@ namespace ProV2.Controllers
                 if(user.Name == username && user.Password == password)
                 {
                     Session["User"] = username;
+                    context.Dispose();
                     return RedirectToAction("Index", "AdminPanel");
                 }
                 
             }
+            context.Dispose();
             return View("InvalidUser");
         }
         public ActionResult Search()

@@ -34,7 +34,7 @@ namespace ProV2.Models
         {
             return movie.FindMovie(m);
         }
-        public void AddTicket(int id)
+        public int AddTicket(int id)
         {
             var re = new MyDbEntities1();
             var ticket = new Ticket();
@@ -44,17 +44,12 @@ namespace ProV2.Models
             re.Tickets.Add(ticket);
             re.SaveChanges();
             re.Dispose();
+            return ticket.Id;
         }
         public int AddCustomerInfo(Customer cust)
         {
             var re = new MyDbEntities1();
-            var l = re.Tickets.ToList();
-            int TicketId = 0;
-            foreach (var q in l)
-            {
-                TicketId = q.Id;
-            }
-            cust.TicketId = TicketId;
+            int TicketId = cust.TicketId;
             re.Customers.Add(cust);
             re.SaveChanges();
             re.Dispose();

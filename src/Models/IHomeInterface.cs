@@ -10,7 +10,7 @@ namespace ProV2.Models
         List<Movie> GetActionMovies();
         bool CheckMovie(string movie);
         Movie FindMovie(string movie);
-        void AddTicket(int id);
+        int AddTicket(int id);
         int AddCustomerInfo(Customer cust);
         void AddFeedback(Feedback feed);
     }

@@ -40,6 +40,7 @@ namespace ProV2.Models
             var movie = re.Movies.Where(n => n.Title == m.Title).First();
             re.Movies.Remove(movie);
             re.SaveChanges();
+            re.Dispose();
         }
 
         public bool CheckMovie(string m)
@@ -74,6 +75,7 @@ namespace ProV2.Models
         {
             var re = new MyDbEntities1();
             var l = re.Movies.ToList();
+            re.Dispose();
             return l;
         }
 
