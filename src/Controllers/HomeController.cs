@@ -88,8 +88,8 @@ namespace ProV2.Controllers
                 Phone = phone
             };
             c.TicketId = home.AddTicket(Int32.Parse(id));
-            int customerId = home.AddCustomerInfo(c);
-            ViewBag.Status = "You Have Successfully Registered Your Ticket\nYour Ticket ID is :" + customerId;
+            int ticketId = home.AddCustomerInfo(c);
+            ViewBag.Status = "You Have Successfully Registered Your Ticket\nYour Ticket ID is :" + ticketId;
             return View("Success");
         }
 

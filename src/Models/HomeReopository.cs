@@ -49,11 +49,10 @@ namespace ProV2.Models
         public int AddCustomerInfo(Customer cust)
         {
             var re = new MyDbEntities1();
-            int TicketId = cust.TicketId;
             re.Customers.Add(cust);
             re.SaveChanges();
             re.Dispose();
-            return TicketId;
+            return cust.TicketId;
         }
 
         public void AddFeedback(Feedback feed)
